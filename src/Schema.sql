@@ -1,0 +1,59 @@
+CREATE TABLE Racer (
+    id INTEGER PRIMARY KEY AUTOINCREMENT,
+    Bib TEXT,
+    Name TEXT,
+    Email TEXT,
+    IsBracket INTEGER
+);
+
+CREATE TABLE Car (
+    id INTEGER PRIMARY KEY AUTOINCREMENT,
+    Racerid INTEGER,
+    Num TEXT,
+    Name TEXT,
+    Dialin NUMERIC,
+    IsBracket INTEGER
+);
+
+CREATE TABLE CarClass (
+    id INTEGER PRIMARY KEY AUTOINCREMENT,
+    Name TEXT
+);
+
+CREATE TABLE Run (
+    id INTEGER PRIMARY KEY AUTOINCREMENT,
+    RacerId INTEGER,
+    LaneNum INTEGER,
+    CarId INTEGER,
+    Dialin NUMERIC,
+    RT NUMERIC,
+    IT1 NUMERIC,
+    IT2 NUMERIC,
+    IT3 NUMERIC,
+    IT4 NUMERIC,
+    Time TEXT,
+    ITspeed NUMERIC,
+    Speed NUMERIC,
+    ET NUMERIC,
+    ET_DI NUMERIC,
+    TT NUMERIC,
+    DNF INTEGER,
+    WM NUMERIC,
+    Position INTEGER,
+    WinNotes TEXT,
+    Bye INTEGER
+);
+
+CREATE TABLE Race (
+    id INTEGER PRIMARY KEY AUTOINCREMENT,
+    RaceNum INTEGER,
+    Runid INTEGER
+);
+
+CREATE TABLE Bracket (
+    Id INTEGER PRIMARY KEY AUTOINCREMENT,
+    TournementId INTEGER,
+    CarId INTEGER,
+    RT NUMERIC,
+    ET NUMERIC
+);
