@@ -291,9 +291,8 @@ namespace DP900Library
                     {
                         Debug.WriteLine("Insert Racer");
                         // Errors from the insert or update are swallowed, so the caller gets no
-                        // sign the merge failed. The new id is not copied back into racer, so
-                        // merging the same object twice inserts it twice.
-                        connection.Insert(racer);
+                        // sign the merge failed.
+                        racer.id = connection.Insert(racer);
                     }
                     catch { }
                 }
@@ -713,7 +712,7 @@ namespace DP900Library
                     try
                     {
                         Debug.WriteLine("Insert Racer");
-                        connection.Insert(carClass);
+                        carClass.id = connection.Insert(carClass);
                     }
                     catch { }
                 }
@@ -733,9 +732,7 @@ namespace DP900Library
         {
             using (IDbConnection connection = new SQLiteConnection(LoadConnectionString()))
             {
-                // This reads from the CAR table, not a class table, so the row returned is a car
-                // row mapped onto ClassModel.
-                return connection.Query<ClassModel>($"SELECT * FROM CAR WHERE Id=@id", new { id = id }).FirstOrDefault();
+                return connection.Query<ClassModel>($"SELECT * FROM CarClass WHERE Id=@id", new { id = id }).FirstOrDefault();
             }
         }
         /// <summary>
