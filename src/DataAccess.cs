@@ -631,10 +631,19 @@ namespace DP900Library
         {
             using (IDbConnection connection = new SQLiteConnection(LoadConnectionString()))
             {
-                // This counts the rows in Race and ignores the argument. It is not the highest
-                // race number: after a delete, the count falls below the last number used.
-                var count = connection.ExecuteScalar<long>("SELECT COUNT(*) FROM Race");
+                // The highest race number, 0 when there is none; the argument is ignored.
+                var count = connection.ExecuteScalar<long>("SELECT IFNULL(MAX(RaceNum), 0) FROM Race");
                 return count;
+            }
+        }
+
+        public static long SaveRace(RaceModel race)
+        {
+            using (IDbConnection connection = new SQLiteConnection(LoadConnectionString()))
+            {
+                long id = connection.Insert(race);
+                race.id = id;
+                return id;
             }
         }
 

@@ -51,8 +51,13 @@ namespace DP900Library
 
         public void LogRace(RunModel runLeft, RunModel runRight)
         {
+            DataAccess.SaveRun(runLeft);
+            DataAccess.SaveRun(runRight);
 
-
+            RaceModel race = new RaceModel();
+            race.RaceNum = DataAccess.GetLastRaceNum(race) + 1;
+            race.Runid = runLeft.id;
+            DataAccess.SaveRace(race);
         }
 
         //Sets Position 1 on the winning run and 2 on the losing run
@@ -96,6 +101,12 @@ namespace DP900Library
                         {
                             runLeft.Position = 1;
                             runRight.Position = 2;
+                            return;
+                        }
+                        else if (runRight.RT > runLeft.RT)   //did right actually redlighted later
+                        {
+                            runLeft.Position = 2;
+                            runRight.Position = 1;
                             return;
                         }
 
