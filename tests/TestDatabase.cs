@@ -1,6 +1,8 @@
+using System.Collections.Generic;
 using System.Configuration;
 using System.Data.SQLite;
 using System.IO;
+using System.Linq;
 using Dapper;
 using Xunit;
 
@@ -29,12 +31,17 @@ namespace DP900Library.Tests
             }
         }
 
-        public static long Count(string table)
+        public static List<T> Query<T>(string sql)
         {
             using (var connection = new SQLiteConnection(ConnectionString))
             {
-                return connection.ExecuteScalar<long>("SELECT COUNT(*) FROM " + table);
+                return connection.Query<T>(sql).ToList();
             }
+        }
+
+        public static long Count(string table)
+        {
+            return Query<long>("SELECT COUNT(*) FROM " + table).Single();
         }
     }
 }
