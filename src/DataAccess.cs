@@ -290,11 +290,10 @@ namespace DP900Library
                     try
                     {
                         Debug.WriteLine("Insert Racer");
-                        // Errors from the insert or update are swallowed, so the caller gets no
-                        // sign the merge failed.
+                        // Errors from the insert or update are passed on to the caller.
                         racer.id = connection.Insert(racer);
                     }
-                    catch { }
+                    catch { throw; }
                 }
                 else
                 {
@@ -303,7 +302,7 @@ namespace DP900Library
                         Debug.WriteLine("Update Racer");
                         connection.Update(racer);
                     }
-                    catch { }
+                    catch { throw; }
                 }
             }
         }
@@ -482,11 +481,9 @@ namespace DP900Library
             using (IDbConnection connection = new SQLiteConnection(LoadConnectionString()))
             {
                 RacerModel m = connection.Query<RacerModel>($"SELECT * FROM Racer WHERE Bib=@bib", new { bib = bib }).FirstOrDefault();
-                // If no racer has this bib, m is null and this line throws. The First call below
-                // also throws when the racer has no car by that name; the two methods after this
-                // one return null for a missing car instead.
-                IEnumerable<CarModel> query = connection.Query<CarModel>($"SELECT * FROM Car WHERE racerid=@racerid", new { racerid = m.id });
-                CarModel retCar = query.First(x => x.Name == carName);
+                // A missing racer or a missing car by that name gives null.
+                IEnumerable<CarModel> query = connection.Query<CarModel>($"SELECT * FROM Car WHERE racerid=@racerid", new { racerid = m?.id });
+                CarModel retCar = query.FirstOrDefault(x => x.Name == carName);
                 return retCar;
             }
         }
@@ -497,9 +494,8 @@ namespace DP900Library
             using (IDbConnection connection = new SQLiteConnection(LoadConnectionString()))
              {
                 RacerModel m = connection.Query<RacerModel>("SELECT * FROM RACER WHERE name=@name ", new { name = racerName }).FirstOrDefault();
-                IEnumerable<CarModel> query = connection.Query<CarModel>($"SELECT * FROM Car WHERE racerid=@racerid", new { racerid = m.id });
-                // Unlike the bib lookup above, a missing car gives null here. A missing racer
-                // still throws on m.id.
+                IEnumerable<CarModel> query = connection.Query<CarModel>($"SELECT * FROM Car WHERE racerid=@racerid", new { racerid = m?.id });
+                // A missing racer or a missing car by that name gives null.
                 CarModel retCar = query.FirstOrDefault(x => x.Name == carName);
                 return retCar;
             }
@@ -511,10 +507,10 @@ namespace DP900Library
             using (IDbConnection connection = new SQLiteConnection(LoadConnectionString()))
             {
                 RacerModel m = connection.Query<RacerModel>($"SELECT * FROM Racer WHERE Bib=@racerBib", new { racerBib = racerBib }).FirstOrDefault();
-                IEnumerable<CarModel> query = connection.Query<CarModel>($"SELECT * FROM Car WHERE racerid=@racerid", new { racerid = m.id });
-                // The match on car number is exact and case-sensitive, done in memory. It throws
-                // when no car of this racer has that number.
-                CarModel retCar = query.First(x => x.Num == carNum);
+                IEnumerable<CarModel> query = connection.Query<CarModel>($"SELECT * FROM Car WHERE racerid=@racerid", new { racerid = m?.id });
+                // The match on car number is exact and case-sensitive, done in memory. It gives
+                // null when the bib or the number matches nothing.
+                CarModel retCar = query.FirstOrDefault(x => x.Num == carNum);
                 return retCar;
             }
         }
@@ -723,7 +719,7 @@ namespace DP900Library
                         Debug.WriteLine("Insert Racer");
                         carClass.id = connection.Insert(carClass);
                     }
-                    catch { }
+                    catch { throw; }
                 }
                 else
                 {
@@ -732,7 +728,7 @@ namespace DP900Library
                         Debug.WriteLine("Update Racer");
                         connection.Update(carClass);
                     }
-                    catch { }
+                    catch { throw; }
                 }
             }
         }
