@@ -361,7 +361,7 @@ namespace DP900Library
         ///
         /// Used by Post Race code to build a seaching list.
         ///
-        /// This code depends on Sqlight existing
+        /// This code depends on SQLite existing
         /// </summary>
         /// <param name="s"></param>
         /// <returns></returns>
@@ -372,7 +372,7 @@ namespace DP900Library
 
             using (IDbConnection connection = new SQLiteConnection(LoadConnectionString()))
             {
-                //ECexute Query (SQLlite) to match name and return all racers fields
+                //Execute Query (SQLite) to match name and return all racers fields
                 var output = connection.Query<RacerModel>("select (NAME) from Racer WHERE name like @name", new { name = s });
                 return output.ToList();
 
