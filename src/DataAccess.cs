@@ -623,7 +623,7 @@ namespace DP900Library
             }
         }
 
-        public static long GetLastRaceNum(RaceModel car)
+        public static long GetLastRaceNum(RaceModel race)
         {
             using (IDbConnection connection = new SQLiteConnection(LoadConnectionString()))
             {
